@@ -1,11 +1,5 @@
 using UnityEngine;
 
-[System.Serializable]
-public class SpriteSwapRule {
-	public string SpriteName;
-	public string IsFlagSet;
-}
-
 public class SpriteSwap : MonoBehaviour {
 
 	public SpriteSwapRule[] Rules;

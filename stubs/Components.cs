@@ -39,10 +39,7 @@ namespace UnityEngine {
         }
 
         internal void Advance() {
-            if (playing && !loop && Time.time >= end - 1e-4f) {
-                playing = false;
-                Engine.Show(this, clip.name + " ends");
-            }
+            if (!loop && Time.time >= end - 1e-4f) playing = false;
         }
     }
 
@@ -59,11 +56,7 @@ namespace UnityEngine {
 
             public bool enabled {
                 get => system.emitting;
-                set {
-                    if (system.emitting == value) return;
-                    system.emitting = value;
-                    Engine.Show(system, value ? "emission on" : "emission off");
-                }
+                set { system.emitting = value; Engine.Settle(system, value ? "emission on" : "emission off"); }
             }
         }
     }

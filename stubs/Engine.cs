@@ -91,6 +91,7 @@ namespace UnityEngine {
     public static class Engine {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(double due, Action action)> pending = new List<(double, Action)>();
+        static readonly Dictionary<Object, string> settled = new Dictionary<Object, string>(), shown = new Dictionary<Object, string>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static int frame;
         static string lastLine;
@@ -100,6 +101,8 @@ namespace UnityEngine {
             objects.Clear();
             pending.Clear();
             touching.Clear();
+            settled.Clear();
+            shown.Clear();
             frame = 0;
             Time.time = 0;
             lastLine = null;
@@ -127,6 +130,11 @@ namespace UnityEngine {
             foreach (var p in due.OrderBy(p => p.due)) p.action();
             foreach (tk2dSpriteAnimator a in Live().OfType<tk2dSpriteAnimator>()) a.Advance(Time.deltaTime);
             foreach (AudioSource s in Active<AudioSource>()) s.Advance();
+            foreach (var (who, state) in settled.Where(s => !shown.TryGetValue(s.Key, out string was) || was != s.Value).ToList()) {
+                Show(who, state);
+                shown[who] = state;
+            }
+            settled.Clear();
             Input.released.Clear();
         }
 
@@ -173,6 +181,9 @@ namespace UnityEngine {
             if (routine.MoveNext())
                 pending.Add((Time.time + (routine.Current is WaitForSeconds w ? w.seconds : Time.deltaTime), () => Resume(b, routine)));
         }
+
+        /// <summary>A state that a frame's scripts may set more than once: shown once the frame has settled it.</summary>
+        internal static void Settle(Object who, string state) => settled[who] = state;
 
         /// <summary>One line for the screen or speakers; a line that repeats the last one is left out.</summary>
         internal static void Show(Object who, string what) {

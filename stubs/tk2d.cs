@@ -12,9 +12,8 @@ public class tk2dSprite : MonoBehaviour {
     public tk2dSpriteDefinition CurrentSprite = new tk2dSpriteDefinition();
 
     public void SetSprite(string spriteName) {
-        if (CurrentSprite.name == spriteName) return;
         CurrentSprite = new tk2dSpriteDefinition { name = spriteName };
-        Engine.Show(this, "sprite " + spriteName);
+        Engine.Settle(this, "sprite " + spriteName);
     }
 }
 

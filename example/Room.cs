@@ -228,7 +228,6 @@ public class Room {
         LightFader fader = go.AddComponent<LightFader>();
         fader.States = states;
         fader.IsFlagSet = flag;
-        fader.Intensity = 8;
     }
 
     static void Weather(GameObject go, params S[] states) {

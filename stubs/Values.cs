@@ -10,8 +10,9 @@ namespace UnityEngine {
 
         public static Vector2 left => new Vector2(-1, 0);
         public static Vector2 right => new Vector2(1, 0);
-        public float magnitude => (float)System.Math.Sqrt(x * x + y * y);
-        public Vector2 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : new Vector2(0, 0);
+        public Vector2 normalized {
+            get { float length = (float)System.Math.Sqrt(x * x + y * y); return length > 1e-5f ? this * (1 / length) : new Vector2(0, 0); }
+        }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);

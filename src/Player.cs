@@ -101,9 +101,12 @@ public class Player : MonoBehaviour {
 
     void DoInteract(tk2dSpriteAnimator tk2DSpriteAnimator, tk2dSpriteAnimationClip tk2DSpriteAnimationClip) {
 
-        // If the trigger was left while the In clip played, the callback is skipped.
-        if (CanInteract == CanInteractType.None)
+        // If the trigger was left while the In clip played, the callback is skipped and the
+        // interaction ends.
+        if (CanInteract == CanInteractType.None) {
+            IsInteracting = false;
             return;
+        }
 
         InteractCallback(callbackPR);
 

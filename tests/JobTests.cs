@@ -56,6 +56,11 @@ public class JobTests : Play {
         Run(0.5f);
         Assert.False(Player.IsInteracting);
         Assert.Equal("Snuff the candles", Get<Text>("Tooltip").text);
+        Fire();
+        room["CandleStand"].transform.position = new Vector3(-6, 6, 0);
+        Run(0.6f);
+        Assert.False(Player.IsInteracting);
+        Assert.True(Manager.Flags["CandlesLit"]);
         WalkTo(10);
         Fire();
         Run(0.5f);

@@ -31,9 +31,9 @@ public class SwingingSpotlight : MonoBehaviour {
 			
 		if(!audioSource.isPlaying) {
 			if (Mathf.Abs(rigidBody.velocity.normalized.x) > 0.1f) {
-				if(lastDirection != rigidBody.velocity.normalized.x) {
+				if(lastDirection != Mathf.Sign(rigidBody.velocity.normalized.x)) {
 					//Reset
-					lastDirection = (int)rigidBody.velocity.normalized.x;
+					lastDirection = (int)Mathf.Sign(rigidBody.velocity.normalized.x);
 
 					//Plays of the swing
 					audioSource.pitch = Random.Range(0.98f, 1.02f);

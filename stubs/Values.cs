@@ -41,6 +41,7 @@ namespace UnityEngine {
 
     public static class Mathf {
         public static float Abs(float f) => System.Math.Abs(f);
+        public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static float Lerp(float a, float b, float t) => a + (b - a) * System.Math.Clamp(t, 0f, 1f);
     }
 

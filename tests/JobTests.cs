@@ -148,10 +148,10 @@ public class JobTests : Play {
         Rigidbody2D chain = Get<Rigidbody2D>("Chain");
         Assert.Equal(1, Said("Spotlight: plays creak once"));
         Assert.True(chain.velocity.x > 1);
-        chain.velocity = new Vector2(-1, 0);
-        Run(1.1f);
+        chain.velocity = new Vector2(-1, 1);
+        Run(2.2f);
         Assert.Equal(2, Said("Spotlight: plays creak once"));
-        Assert.True(chain.velocity.x < -1);
+        Assert.Equal(-1.1f, chain.velocity.x, 3);
     }
 
     [Fact]

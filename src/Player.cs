@@ -126,7 +126,7 @@ public class Player : MonoBehaviour {
             // Movement and new interactions stay blocked until the Out clip completes.
             IsInteracting = false;
         };
-        CanInteract = global::Player.CanInteractType.None;
+        CanInteract = CanInteractType.None;
     }
 
     public void SetInteract(CanInteractType type, PropRule pr, System.Action<PropRule> callback) {

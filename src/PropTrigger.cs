@@ -64,7 +64,7 @@ public class PropTrigger : MonoBehaviour {
     void OnTriggerExit2D(Collider2D other) {
         if(other.GetComponent<Player>() != null) {
             // Leaving clears the type, the rule and the callback together.
-            other.GetComponent<Player>().SetInteract(global::Player.CanInteractType.None, null, null);
+            other.GetComponent<Player>().SetInteract(Player.CanInteractType.None, null, null);
         }
     }
 }

@@ -21,7 +21,7 @@ public class PhoneController : MonoBehaviour {
 
         // The clip's event frame marks the put-down and releases the player from the interact
         // pose.
-        anim.AnimationEventTriggered = (animator, clip, arg3) => {
+        anim.AnimationEventTriggered = (animator, clip, frameNo) => {
             Debug.Log("Put down Phone");
 
             if (!putDownPhoneAudioSource.isPlaying)

@@ -42,7 +42,7 @@ public class Pumpcontroller : MonoBehaviour {
 
     }
 
-    void AnimationEventTriggered(tk2dSpriteAnimator tk2DSpriteAnimator, tk2dSpriteAnimationClip tk2DSpriteAnimationClip, int arg3) {
+    void AnimationEventTriggered(tk2dSpriteAnimator tk2DSpriteAnimator, tk2dSpriteAnimationClip tk2DSpriteAnimationClip, int frameNo) {
         Debug.Log("pump!");
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine.UI;
 using Xunit;
 using S = RoomManager.OverallRoomState;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that the story rests on.</summary>
 public class RuleTests : Play {
 
     [Fact]

@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 using S = RoomManager.OverallRoomState;
 
-/// <summary>One test a job, through the room that example/ builds.</summary>
-public class JobTests : Play {
+/// <summary>One test for each part of the story, through the room that example/ builds.</summary>
+public class StoryTests : Play {
 
     [Fact]
     public void OpeningFadesFromBlackThenRingsThePhone() {
